@@ -1,0 +1,7 @@
+struct ABCDStruct 
+
+{ 
+
+    public uint A,B,C,D; 
+
+} 
