@@ -1,6 +1,5 @@
 using System;
 using Assets.Scripts;
-using Parse;
 using UnityEngine;
 using UnityToolbag;
 using UnityEngine.UI;
