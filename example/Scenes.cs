@@ -82,8 +82,7 @@ public static class Scenes
         var readySetGo = Make("ReadySetGoPanel", null, typeof(RectTransform));
         foreach (var name in new[] { "Ready", "Set", "Go" })
         {
-            Make(name, readySetGo, typeof(RectTransform), typeof(Text), typeof(Animator));
-            var text = readySetGo.transform.Find(name).GetComponent<Text>();
+            var text = Make(name, readySetGo, typeof(RectTransform), typeof(Text), typeof(Animator)).GetComponent<Text>();
             text.text = name.ToUpperInvariant() + "!";
             text.enabled = name == "Ready";
         }
@@ -105,7 +104,7 @@ public static class Scenes
             Blank("Rock" + i, rocks).transform.position = new Vector3(20 * i, 0, 30);
             Blank("Tree" + i, trees).AddComponent<MeshRenderer>();
         }
-        Make("Windmill", null, typeof(RotatorY));
+        Blank("Windmill", null).AddComponent<RotatorY>();
         Blank("Water", null).AddComponent<WaterHandler>();
     }
 

@@ -7,8 +7,23 @@ using System.Linq;
 
 namespace UnityEngine
 {
+    /// <summary>
+    /// An object destroyed by a level load compares equal to null, as in the engine.
+    /// </summary>
     public class Object
     {
+        internal virtual bool Destroyed => false;
+
+        public static bool operator ==(Object a, Object b) => IsNull(a) ? IsNull(b) : ReferenceEquals(a, b);
+
+        public static bool operator !=(Object a, Object b) => !(a == b);
+
+        public override bool Equals(object other) => base.Equals(other);
+
+        public override int GetHashCode() => base.GetHashCode();
+
+        private static bool IsNull(Object o) => ReferenceEquals(o, null) || o.Destroyed;
+
         /// <summary>
         /// Copies a GameObject with its children and components into the scene.
         /// </summary>
@@ -44,6 +59,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> Components = new List<Component>();
         internal bool Kept;
+        internal bool Removed;
         private bool _active = true;
 
         public string name;
@@ -65,6 +81,8 @@ namespace UnityEngine
         }
 
         public Transform transform { get; private set; }
+
+        internal override bool Destroyed => Removed;
 
         public bool activeSelf => _active;
 
@@ -173,6 +191,8 @@ namespace UnityEngine
         public Rigidbody rigidbody => gameObject.rigidbody;
 
         public Renderer renderer => gameObject.renderer;
+
+        internal override bool Destroyed => gameObject.Destroyed;
 
         public T GetComponent<T>()
         {

@@ -160,6 +160,10 @@ namespace UnityEngine
         {
             var level = PendingLevel;
             PendingLevel = null;
+            foreach (var removed in Objects.Where(o => !o.Kept))
+            {
+                removed.Removed = true;
+            }
             Objects.RemoveAll(o => !o.Kept);
             _routines.RemoveAll(r => !r.Owner.gameObject.Kept);
             Application.loadedLevelName = level;
