@@ -58,6 +58,25 @@ public abstract class GameTest
         return log.ToString();
     }
 
+    /// <summary>
+    /// How often the ad is hidden while the commands run.
+    /// </summary>
+    protected static int AdHides(params string[] commands)
+    {
+        var hidden = 0;
+        Action<bool> onHide = shown => hidden++;
+        WinStatic.HideAd += onHide;
+        try
+        {
+            Do(commands);
+        }
+        finally
+        {
+            WinStatic.HideAd -= onHide;
+        }
+        return hidden;
+    }
+
     protected static T Find<T>(string name)
     {
         return GameObject.Find(name).GetComponent<T>();

@@ -1,4 +1,3 @@
-using System;
 using Assets.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
@@ -90,17 +89,7 @@ public class MenuTests : GameTest
     public void StartSavesTheTypedNameAndHidesTheAd()
     {
         Program.Start();
-        var hidden = 0;
-        Action<bool> onHide = shown => hidden++;
-        WinStatic.HideAd += onHide;
-        try
-        {
-            Do("type Zed", "click StartGame");
-        }
-        finally
-        {
-            WinStatic.HideAd -= onHide;
-        }
+        var hidden = AdHides("type Zed", "click StartGame");
         Assert.Equal("Zed", Saved.Name);
         Assert.Equal(1, hidden);
     }

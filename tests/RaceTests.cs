@@ -147,17 +147,7 @@ public class RaceTests : GameTest
     {
         Race();
         DriveTwoLaps();
-        var hidden = 0;
-        Action<bool> onHide = shown => hidden++;
-        WinStatic.HideAd += onHide;
-        try
-        {
-            Do("click Restart");
-        }
-        finally
-        {
-            WinStatic.HideAd -= onHide;
-        }
+        var hidden = AdHides("click Restart");
         Assert.Equal(1, hidden);
         Assert.Equal("TrackValleyRing", Application.loadedLevelName);
         Assert.Equal(0, Time.timeSinceLevelLoad);
