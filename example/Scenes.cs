@@ -98,6 +98,7 @@ public static class Scenes
         Make("RaceGUIHandler", null, typeof(RaceGUIHandler));
 
         var rocks = Make("Rocks", null, typeof(MeshFilter), typeof(MeshCollider), typeof(MeshCombine));
+        rocks.transform.position = new Vector3(0, 0, 30);
         var trees = Make("Trees", null, typeof(RemoveShadows));
         for (var i = 0; i < 2; i++)
         {

@@ -98,7 +98,7 @@ public class DrivingTests : GameTest
         var rocks = GameObject.Find("Rocks");
         var combined = rocks.GetComponent<MeshFilter>().mesh;
         Assert.Equal(8, combined.vertices.Length);
-        Assert.Contains(new Vector3(21, 0, 31), combined.vertices);
+        Assert.Contains(new Vector3(21, 0, 1), combined.vertices);
         Assert.Same(combined, rocks.GetComponent<MeshCollider>().sharedMesh);
         Assert.Null(GameObject.Find("Rock0"));
         Assert.All(GameObject.Find("Trees").GetComponentsInChildren<MeshRenderer>(), r => Assert.False(r.castShadows || r.receiveShadows));
@@ -112,6 +112,7 @@ public class DrivingTests : GameTest
         var rise = water.vertices.Select((v, i) => v.y - still[i].y).ToList();
         Assert.NotEqual(0, rise[0]);
         Assert.Equal(-rise[0], rise[1], 5);
+        Assert.All(water.vertices, v => Assert.InRange(v.y, -0.1f, 0.1f));
     }
 
     private static float Dot(Vector3 a, Vector3 b)

@@ -28,7 +28,7 @@ public class CameraControl : CacheBehaviour {
 		
 		// With the defaults, this is 2 * 16 = 32 units back and 8 units up.
 		var to = transform.position - transform.forward * 2 * CameraBack + Vector3.up*CameraUp;
-		var camTarget = to*CameraBias + to * (1-CameraBias);
+		var camTarget = to*CameraBias + from * (1-CameraBias);
 		// Lerp by Time.deltaTime covers only a fraction of the gap each frame (about 1/60 at 60
 		// fps), so the camera lags behind the car.
 		_camTransform.position = Vector3.Lerp(from, camTarget, Time.deltaTime);

@@ -208,7 +208,7 @@ public class CheckpointHandler : MonoBehaviour {
 	{
 		if (_phase == PhaseEnum.Tutorial1)
 		{
-			if (Input.GetButton("Fire1") || Input.GetMouseButton(0))
+			if (Input.GetButtonDown("Fire1") || Input.GetMouseButtonDown(0))
 			{
 				_tutorialAnim.Play("Tutorial_Switch2");
 				StartCoroutine(SetTutorial2Phase());
@@ -269,7 +269,10 @@ public class CheckpointHandler : MonoBehaviour {
 
 				StartCoroutine(PlayerDataManager.ShowNetHiscores());
 			}
-			CurrentLap++;
+			else
+			{
+				CurrentLap++;
+			}
 			CurrentCheckpoint = 0;
 		}
 		_guiLap.text = "Lap: " + CurrentLap + " / " + FinalLap;

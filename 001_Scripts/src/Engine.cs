@@ -304,9 +304,8 @@ public class Engine : CacheBehaviour {
 			{
 				if (fr == "F")
 				{
-					// A spinning wheel cuts that axle's side grip by 0.15. Any wheel that is not
-					// spinning restores both axles, so with Update's call order a later wheel can
-					// undo an earlier one's cut.
+					// A spinning wheel cuts that axle's side grip by 0.15; a wheel that is not
+					// spinning restores its own axle.
 					_fwSideFrictionMulti = FWSideFrictionMulti - 0.15f;
 				}
 				else if (fr == "R")
@@ -314,9 +313,12 @@ public class Engine : CacheBehaviour {
 					_bwSideFrictionMulti = BWSideFrictionMulti - 0.15f;
 				}
 			}
-			else
+			else if (fr == "F")
 			{
 				_fwSideFrictionMulti = FWSideFrictionMulti;
+			}
+			else if (fr == "R")
+			{
 				_bwSideFrictionMulti = BWSideFrictionMulti;
 			}
 		}

@@ -18,7 +18,7 @@ public class MeshCombine : MonoBehaviour
             var combineInstance = new CombineInstance
             {
                 mesh = meshFilters[i].sharedMesh, 
-                transform = meshFilters[i].transform.localToWorldMatrix
+                transform = transform.worldToLocalMatrix * meshFilters[i].transform.localToWorldMatrix
             };
 
             // Filters with no mesh are left out so CombineMeshes never gets a null mesh.

@@ -255,9 +255,9 @@ public class PlayerDataManager : MonoBehaviour
             else
             {
                 // Counts the stored scores that are at least as fast as this run. The run is
-                // uploaded while that count is ten or fewer.
+                // uploaded while that count is under ten.
                 var top10 = scores.Where(x => x.Time <= milliSeconds).ToList();
-                if (top10.Count <= 10)
+                if (top10.Count < 10)
                 {
                     Debug.Log("Saving hiscore to online");
                     try

@@ -2,24 +2,25 @@ using UnityEngine;
 
 public class WaterHandler : MonoBehaviour
 {
+    private Vector3[] _baseVertices;
+
     // Use this for initialization
     void Start()
     {
-	
+        _baseVertices = GetComponent<MeshFilter>().mesh.vertices;
     }
 
     // Update is called once per frame
     void Update()
     {
-        // The mesh is changed in place on every frame, so offsets build up over time rather than
-        // resetting.
+        // Each frame's offsets are applied to the unmoved vertices, so they never build up.
         var theMesh = GetComponent<MeshFilter>().mesh;
         var nVertices = theMesh.vertices;
 
         for(var i=0; i < nVertices.Length; i++)
         {
-            var v = nVertices[i];
-            // Offset is up to ±0.1 per frame. Even and odd vertices move in opposite directions to
+            var v = _baseVertices[i];
+            // Offset is up to ±0.1. Even and odd vertices move in opposite directions to
             // form ripples.
             var multi = (Mathf.Sin(Time.time*2) * 0.2f)/2;
             if (i%2 == 0)

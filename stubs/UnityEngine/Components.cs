@@ -121,7 +121,16 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        public Vector3[] vertices = new Vector3[0];
+        private Vector3[] _vertices = new Vector3[0];
+
+        /// <summary>
+        /// A copy each way, as in the engine.
+        /// </summary>
+        public Vector3[] vertices
+        {
+            get { return (Vector3[])_vertices.Clone(); }
+            set { _vertices = (Vector3[])value.Clone(); }
+        }
 
         /// <summary>
         /// The vertices of every instance, moved by its matrix.

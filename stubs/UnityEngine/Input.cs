@@ -31,12 +31,25 @@ namespace UnityEngine
             return Held.Contains(buttonName);
         }
 
+        /// <summary>
+        /// The host holds a button for one frame, so a held button was pressed this frame.
+        /// </summary>
+        public static bool GetButtonDown(string buttonName)
+        {
+            return Held.Contains(buttonName);
+        }
+
         public static bool GetKeyDown(KeyCode key)
         {
             return Held.Contains(key.ToString());
         }
 
         public static bool GetMouseButton(int button)
+        {
+            return Held.Contains("Mouse" + button);
+        }
+
+        public static bool GetMouseButtonDown(int button)
         {
             return Held.Contains("Mouse" + button);
         }

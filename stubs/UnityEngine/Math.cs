@@ -150,6 +150,24 @@ namespace UnityEngine
         {
             return new Vector3(N.Vector3.Transform(point.Numerics, _matrix));
         }
+
+        public Matrix4x4 inverse
+        {
+            get
+            {
+                N.Matrix4x4 inverted;
+                N.Matrix4x4.Invert(_matrix, out inverted);
+                return new Matrix4x4 { _matrix = inverted };
+            }
+        }
+
+        /// <summary>
+        /// Applies b, then a.
+        /// </summary>
+        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
+        {
+            return new Matrix4x4 { _matrix = b._matrix * a._matrix };
+        }
     }
 
     public struct Color

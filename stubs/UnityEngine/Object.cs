@@ -298,6 +298,8 @@ namespace UnityEngine
 
         public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, localScale);
 
+        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
+
         public int childCount => Children.Count;
 
         public Transform GetChild(int index)
