@@ -106,7 +106,7 @@ public class DrivingTests : GameTest
         var windmill = GameObject.Find("Windmill").transform;
         var turned = windmill.rotation.eulerAngles.y;
         var water = GameObject.Find("Water").GetComponent<MeshFilter>().mesh;
-        var still = water.vertices.ToArray();
+        var still = water.vertices;
         Do("frames 60");
         Assert.Equal((turned + 5) % 360, windmill.rotation.eulerAngles.y, 2);
         var rise = water.vertices.Select((v, i) => v.y - still[i].y).ToList();

@@ -36,7 +36,7 @@ namespace UnityEngine
         /// </summary>
         public static bool GetButtonDown(string buttonName)
         {
-            return Held.Contains(buttonName);
+            return GetButton(buttonName);
         }
 
         public static bool GetKeyDown(KeyCode key)
@@ -51,7 +51,7 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button)
         {
-            return Held.Contains("Mouse" + button);
+            return GetMouseButton(button);
         }
 
         public static Touch GetTouch(int index)

@@ -93,7 +93,7 @@ namespace UnityEngine
 
         public static Quaternion identity => new Quaternion(N.Quaternion.Identity);
 
-        private N.Quaternion Numerics => new N.Quaternion(x, y, z, w);
+        internal N.Quaternion Numerics => new N.Quaternion(x, y, z, w);
 
         public Vector3 eulerAngles
         {
@@ -142,7 +142,7 @@ namespace UnityEngine
 
         public static Matrix4x4 TRS(Vector3 position, Quaternion rotation, Vector3 scale)
         {
-            var turn = N.Matrix4x4.CreateFromQuaternion(new N.Quaternion(rotation.x, rotation.y, rotation.z, rotation.w));
+            var turn = N.Matrix4x4.CreateFromQuaternion(rotation.Numerics);
             return new Matrix4x4 { _matrix = N.Matrix4x4.CreateScale(scale.Numerics) * turn * N.Matrix4x4.CreateTranslation(position.Numerics) };
         }
 
