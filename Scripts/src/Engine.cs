@@ -222,11 +222,11 @@ public class Engine : CacheBehaviour {
 		SetWheelFrontwayStiffness(LFWheel, stiffness * _fwFrontFrictionMulti);
 		
 		// For example, 10 m/s gives 10^1.05 * 3.3 ≈ 37 km/h and a pitch of 0.4 + 0.37 = 0.77.
-		double nr = Math.Round(Math.Pow(rigidbody.velocity.magnitude, (double)1.05) * 3.3, 0);
-		String s = nr + " km/h";
+		double kmh = Math.Round(Math.Pow(rigidbody.velocity.magnitude, (double)1.05) * 3.3, 0);
+		String s = kmh + " km/h";
 		GUISpeed.text = s;
 
-		_engineSound.pitch = 0.4f + ((float)nr / 100);
+		_engineSound.pitch = 0.4f + ((float)kmh / 100);
 	}
 
 	private static void SetWheelFrontwayStiffness(WheelCollider wheel, float val)
@@ -265,23 +265,23 @@ public class Engine : CacheBehaviour {
 	/// <summary>
 	/// Checks if any of the wheels are slipping and plays particle effects
 	/// </summary>
-	/// <param name="wheelie">One of four wheels</param>
+	/// <param name="wheel">One of four wheels</param>
 	/// <param name="dirt">Wheel dirt particle system</param>
 	/// <param name="fr">"F" for a front wheel, "R" for a rear wheel</param>
-	void CheckSlipping (WheelCollider wheelie, ParticleSystem dirt, string fr)
+	void CheckSlipping (WheelCollider wheel, ParticleSystem dirt, string fr)
 	{
 		WheelHit hit;
-		if(wheelie.GetGroundHit (out hit)){
+		if(wheel.GetGroundHit (out hit)){
 			bool spinning = false;
 			// Wheelspin counts only below 12 m/s; above that, only sideways slip raises dust.
-			if (wheelie.isGrounded &&  Mathf.Abs(hit.forwardSlip) > FrontFrictionSlip && rigidbody.velocity.magnitude < 12)
+			if (wheel.isGrounded &&  Mathf.Abs(hit.forwardSlip) > FrontFrictionSlip && rigidbody.velocity.magnitude < 12)
 			{
 				spinning = true;
 				dirt.enableEmission = true;
 
 				if (PlayerDataManager.PData.GraphicsQuality == 2)
 				{
-					Color col = TryGetTextureColor(wheelie.transform.position);
+					Color col = TryGetTextureColor(wheel.transform.position);
 					dirt.startColor = col; //wheel skid color based on track underneith
 				}
 			}				
@@ -291,7 +291,7 @@ public class Engine : CacheBehaviour {
 
 				if (PlayerDataManager.PData.GraphicsQuality == 2)
 				{
-					Color col = TryGetTextureColor(wheelie.transform.position);
+					Color col = TryGetTextureColor(wheel.transform.position);
 					dirt.startColor = col; //wheel skid color based on track underneith
 				}
 			}

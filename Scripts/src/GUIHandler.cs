@@ -27,7 +27,7 @@ public class GUIHandler : MonoBehaviour
     private Button _pickupBtn = null;
     private Text _carDescriptionText = null;
 
-    private Button _valleryRingBtn = null;
+    private Button _valleyRingBtn = null;
     private Button _riverCrossingBtn = null;
     private Button _halloweenSpecialBtn = null;
     private Text _trackDescriptionText = null;
@@ -78,7 +78,7 @@ public class GUIHandler : MonoBehaviour
         _coupeBtn = GameObject.Find("CoupeBtn").GetComponent<Button>();
         _pickupBtn = GameObject.Find("PickUpBtn").GetComponent<Button>();
 
-        _valleryRingBtn = GameObject.Find("ValleyRingBtn").GetComponent<Button>();
+        _valleyRingBtn = GameObject.Find("ValleyRingBtn").GetComponent<Button>();
         _riverCrossingBtn = GameObject.Find("RiverCrossingBtn").GetComponent<Button>();
         _halloweenSpecialBtn = GameObject.Find("HalloweenSpecialBtn").GetComponent<Button>();
 
@@ -261,14 +261,14 @@ public class GUIHandler : MonoBehaviour
         _riverCrossingBtn.GetComponent<Image>().color = new Color(0.6f, 0.6f, 0.6f, 0.4f);
         _halloweenSpecialBtn.GetComponent<Image>().color = new Color(0.6f, 0.6f, 0.6f, 0.4f);
 
-        _valleryRingBtn.GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
+        _valleyRingBtn.GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
     }
 
     public void ActiveRiverCrossing()
     {
         _selectedTrack = "TrackRiverCrossing";
         _trackDescriptionText.text = "River Crossing";
-        _valleryRingBtn.GetComponent<Image>().color = new Color(0.6f, 0.6f, 0.6f, 0.4f);
+        _valleyRingBtn.GetComponent<Image>().color = new Color(0.6f, 0.6f, 0.6f, 0.4f);
         _halloweenSpecialBtn.GetComponent<Image>().color = new Color(0.6f, 0.6f, 0.6f, 0.4f);
 
         _riverCrossingBtn.GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
@@ -278,7 +278,7 @@ public class GUIHandler : MonoBehaviour
     {
         _selectedTrack = "TrackHalloweenSpecial";
         _trackDescriptionText.text = "Halloween Special";
-        _valleryRingBtn.GetComponent<Image>().color = new Color(0.6f, 0.6f, 0.6f, 0.4f);
+        _valleyRingBtn.GetComponent<Image>().color = new Color(0.6f, 0.6f, 0.6f, 0.4f);
         _riverCrossingBtn.GetComponent<Image>().color = new Color(0.6f, 0.6f, 0.6f, 0.4f);
 
         _halloweenSpecialBtn.GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f, 1.0f);

@@ -19,7 +19,7 @@ public class PlayerDataManager : MonoBehaviour
     // Use this for initialization
     void Awake ()
     {
-        GameObject temp = null;
+        GameObject car = null;
         _netHiscorePrefab = Resources.Load<GameObject>("Prefabs/HiscoreContainer");
 
         // Player data must be loaded before the car switch and quality setting below read it.
@@ -43,22 +43,22 @@ public class PlayerDataManager : MonoBehaviour
             case 1:
                 GameObject.Find("Car_Pickup").SetActive(false);
                 GameObject.Find("Car_Coupe").SetActive(false);
-                temp = GameObject.Find("Car_Sedan");
+                car = GameObject.Find("Car_Sedan");
                 break;
             case 2:
                 GameObject.Find("Car_Pickup").SetActive(false);
                 GameObject.Find("Car_Sedan").SetActive(false);
-                temp = GameObject.Find("Car_Coupe");
+                car = GameObject.Find("Car_Coupe");
                 break;
             case 3:
                 GameObject.Find("Car_Coupe").SetActive(false);
                 GameObject.Find("Car_Sedan").SetActive(false);
-                temp = GameObject.Find("Car_Pickup");
+                car = GameObject.Find("Car_Pickup");
                 break;
         }
 
         // Must run in Awake so TrackHandler.Start finds the player already set.
-        TrackHandler.SetPlayer(temp);	
+        TrackHandler.SetPlayer(car);	
         
         GA.API.Design.NewEvent("CAR", (float)PData.Car);
     }
@@ -82,8 +82,8 @@ public class PlayerDataManager : MonoBehaviour
     {
         SaveHiscore(milliSeconds);
 
-        var text1 = GameObject.Find("CurrentTimeTxt").GetComponent<Text>();
-        var text2 = GameObject.Find("LocalBestTimeTxt").GetComponent<Text>();
+        var currentTimeTxt = GameObject.Find("CurrentTimeTxt").GetComponent<Text>();
+        var localBestTimeTxt = GameObject.Find("LocalBestTimeTxt").GetComponent<Text>();
 
         // Shows minutes:seconds:hundredths; for example 83456 ms shows as 01:23:45. Hours are
         // dropped.
@@ -92,7 +92,7 @@ public class PlayerDataManager : MonoBehaviour
                 CheckpointHandler.RaceTime.Seconds,
                 CheckpointHandler.RaceTime.Milliseconds / 10);
 
-        text1.text = "Time: " + timeString;
+        currentTimeTxt.text = "Time: " + timeString;
 
         var time = TimeSpan.FromMilliseconds(_localScore.Time);
         var bestTime = string.Format("{0:00}:{1:00}:{2:00}",
@@ -100,7 +100,7 @@ public class PlayerDataManager : MonoBehaviour
                 time.Seconds,
                 time.Milliseconds / 10);
 
-        text2.text = "Your best: " + bestTime;
+        localBestTimeTxt.text = "Your best: " + bestTime;
     }
 
     /// <summary>
@@ -256,8 +256,8 @@ public class PlayerDataManager : MonoBehaviour
             {
                 // Counts the stored scores that are at least as fast as this run. The run is
                 // uploaded while that count is under ten.
-                var top10 = scores.Where(x => x.Time <= milliSeconds).ToList();
-                if (top10.Count < 10)
+                var fasterScores = scores.Where(x => x.Time <= milliSeconds).ToList();
+                if (fasterScores.Count < 10)
                 {
                     Debug.Log("Saving hiscore to online");
                     try

@@ -14,10 +14,10 @@ public class WaterHandler : MonoBehaviour
     void Update()
     {
         // Each frame's offsets are applied to the unmoved vertices, so they never build up.
-        var theMesh = GetComponent<MeshFilter>().mesh;
-        var nVertices = theMesh.vertices;
+        var mesh = GetComponent<MeshFilter>().mesh;
+        var vertices = mesh.vertices;
 
-        for(var i=0; i < nVertices.Length; i++)
+        for(var i=0; i < vertices.Length; i++)
         {
             var v = _baseVertices[i];
             // Offset is up to ±0.1. Even and odd vertices move in opposite directions to
@@ -28,11 +28,11 @@ public class WaterHandler : MonoBehaviour
                 multi = -1*multi;
             }
             var newVer = new Vector3(v.x, v.y + multi, v.z);
-            nVertices[i] = newVer;
+            vertices[i] = newVer;
         }
-        theMesh.vertices = nVertices;	
+        mesh.vertices = vertices;	
         // Bounds are recomputed so culling matches the moved vertices.
-        theMesh.RecalculateBounds();
+        mesh.RecalculateBounds();
     }
 
 }

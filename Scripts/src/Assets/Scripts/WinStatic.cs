@@ -5,7 +5,7 @@ namespace Assets.Scripts
 {
     public class WinStatic : MonoBehaviour
     {
-        private static AndroidJavaObject _jobject;
+        private static AndroidJavaObject _adPlugin;
         public static event Action<bool> ShowAd;
         public static event Action<bool> HideAd;
 
@@ -22,14 +22,14 @@ namespace Assets.Scripts
             }
             try
             {
-                if (_jobject == null)
+                if (_adPlugin == null)
                 {
                     Debug.Log("GOOGLE ADS STARTED");
-                    _jobject = new AndroidJavaObject("com.WeldaLio.evriren.AdPlugin", "YOUR_ADMOB_AD_UNIT_ID");
+                    _adPlugin = new AndroidJavaObject("com.WeldaLio.evriren.AdPlugin", "YOUR_ADMOB_AD_UNIT_ID");
                 }
                 else
                 {
-                    _jobject.Call("ShowAd");   
+                    _adPlugin.Call("ShowAd");   
 
                 }
             }
@@ -51,12 +51,9 @@ namespace Assets.Scripts
 
             try
             {
-                if(_jobject == null)
+                if (_adPlugin != null)
                 {
-                }
-                else
-                {
-                   _jobject.Call("HideAd");                   
+                   _adPlugin.Call("HideAd");                   
                 }
             }
             catch (Exception e)
