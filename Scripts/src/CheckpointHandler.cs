@@ -235,8 +235,7 @@ public class CheckpointHandler : MonoBehaviour {
 		if(_phase == PhaseEnum.Driving || _phase == PhaseEnum.Finished)
 		{
 			// Minutes, seconds, hundredths: 83.456 s shows as "01:23:45".
-			String s = String.Format("{0:00}:{1:00}:{2:00}", RaceTime.Minutes, RaceTime.Seconds, RaceTime.Milliseconds/10);
-			_guiTime.text = s;
+			_guiTime.text = String.Format("{0:00}:{1:00}:{2:00}", RaceTime.Minutes, RaceTime.Seconds, RaceTime.Milliseconds/10);
 		}
 	}
 

@@ -222,9 +222,8 @@ public class Engine : CacheBehaviour {
 		SetWheelFrontwayStiffness(LFWheel, stiffness * _fwFrontFrictionMulti);
 		
 		// For example, 10 m/s gives 10^1.05 * 3.3 ≈ 37 km/h and a pitch of 0.4 + 0.37 = 0.77.
-		double kmh = Math.Round(Math.Pow(rigidbody.velocity.magnitude, (double)1.05) * 3.3, 0);
-		String s = kmh + " km/h";
-		GUISpeed.text = s;
+		double kmh = Math.Round(Math.Pow(rigidbody.velocity.magnitude, 1.05) * 3.3, 0);
+		GUISpeed.text = kmh + " km/h";
 
 		_engineSound.pitch = 0.4f + ((float)kmh / 100);
 	}
@@ -256,8 +255,7 @@ public class Engine : CacheBehaviour {
 		if (Physics.Raycast(pos, transform.up * -1, out hit))
 		{
 			Vector2 pixelUV = hit.textureCoord;
-			Color c = _trackTex.GetPixelBilinear(pixelUV.x, pixelUV.y);
-			return c;
+			return _trackTex.GetPixelBilinear(pixelUV.x, pixelUV.y);
 		}
 		return new Color(0.3f, 0.3f, 0.3f);
 	}
@@ -281,8 +279,7 @@ public class Engine : CacheBehaviour {
 
 				if (PlayerDataManager.PData.GraphicsQuality == 2)
 				{
-					Color col = TryGetTextureColor(wheel.transform.position);
-					dirt.startColor = col; //wheel skid color based on track underneith
+					dirt.startColor = TryGetTextureColor(wheel.transform.position); //wheel skid color based on track underneith
 				}
 			}				
 			else if ( Mathf.Abs (hit.sidewaysSlip) > SideFrictionSlip)
@@ -291,8 +288,7 @@ public class Engine : CacheBehaviour {
 
 				if (PlayerDataManager.PData.GraphicsQuality == 2)
 				{
-					Color col = TryGetTextureColor(wheel.transform.position);
-					dirt.startColor = col; //wheel skid color based on track underneith
+					dirt.startColor = TryGetTextureColor(wheel.transform.position); //wheel skid color based on track underneith
 				}
 			}
 			else

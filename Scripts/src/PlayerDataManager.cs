@@ -60,7 +60,7 @@ public class PlayerDataManager : MonoBehaviour
         // Must run in Awake so TrackHandler.Start finds the player already set.
         TrackHandler.SetPlayer(car);	
         
-        GA.API.Design.NewEvent("CAR", (float)PData.Car);
+        GA.API.Design.NewEvent("CAR", PData.Car);
     }
 
     private static void LoadHiscores()

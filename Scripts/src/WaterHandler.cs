@@ -27,8 +27,7 @@ public class WaterHandler : MonoBehaviour
             {
                 multi = -1*multi;
             }
-            var newVer = new Vector3(v.x, v.y + multi, v.z);
-            vertices[i] = newVer;
+            vertices[i] = new Vector3(v.x, v.y + multi, v.z);
         }
         mesh.vertices = vertices;	
         // Bounds are recomputed so culling matches the moved vertices.

@@ -27,22 +27,19 @@ namespace Assets.Scripts
             obj["Track"] = p.Track;
             obj["Time"] = p.Time;
 
-            var result = SimpleBson.Dump(obj);
-
-            return result;
+            return SimpleBson.Dump(obj);
         }
 
         public static LocalHiscore BSonDeserialize(byte[] data)
         {
             BSONObject obj = SimpleBson.Load(data);
 
-            LocalHiscore s = new LocalHiscore() 
+            return new LocalHiscore() 
             {
                 Car = (int)obj["Car"],
                 Track = (string)obj["Track"],
                 Time = (double)obj["Time"]
             };
-            return s;
         }
         
         public static void SaveLocalHiscore(LocalHiscore score)

@@ -35,9 +35,7 @@ namespace Assets.Scripts
             obj["Settings.SoundsOn"] = p.SoundsOn ? 1 : 0;
             obj["Settings.TutorialShown"] = p.TutorialShown ? 1 : 0;
 
-            var result = SimpleBson.Dump(obj);
-
-            return result;
+            return SimpleBson.Dump(obj);
         }
 
         public static PlayerData BSonDeserialize(byte[] data)
@@ -68,7 +66,7 @@ namespace Assets.Scripts
 
             if (obj.ContainsKey("Settings.SoundsOn"))
             {
-                p.SoundsOn = (int)obj["Settings.SoundsOn"] == 1 ? true : false;
+                p.SoundsOn = (int)obj["Settings.SoundsOn"] == 1;
             }
             else
             {
@@ -77,7 +75,7 @@ namespace Assets.Scripts
 
             if (obj.ContainsKey("Settings.TutorialShown"))
             {
-                p.TutorialShown = (int)obj["Settings.TutorialShown"] == 1 ? true : false;
+                p.TutorialShown = (int)obj["Settings.TutorialShown"] == 1;
             }
             else
             {
